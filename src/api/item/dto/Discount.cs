@@ -1,0 +1,7 @@
+namespace service.dorlaria.britevan.api.item.dto
+{
+    public class Discount
+    {
+        public int type { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace service.dorlaria.britevan.api.order.dto
+{
+    public class Result
+    {
+        public string status { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace service.dorlaria.britevan.api.order.dto
+{
+    public class ShippingAddressDTO
+    {
+    }
+}
