@@ -124,7 +124,7 @@ namespace service.dorlaria.britevan
                     // The column name is joined straight into the SQL text, while the value is
                     // passed as a parameter. When the value setting is null, the filter compares
                     // the column against an empty string.
-                    filters += " AND i." + Service1.dorlariaUrunFiltreGrupKoduKolonu + " = @filtreGrupKoduDegeri";
+                    filters += " AND " + Service1.dorlariaUrunFiltreGrupKoduKolonu + " = @filtreGrupKoduDegeri";
                     filterParameters["@filtreGrupKoduDegeri"] = Service1.dorlariaUrunFiltreGrupKoduDegeri ?? "";
                 }
 
