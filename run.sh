@@ -31,7 +31,7 @@ start)
     mono-service --no-daemon -l:run/service.lock src/bin/Release/net48/service.dorlaria.britevan.exe
     ;;
 test)
-    rm -rf run/test && start_stubs run/test
+    rm -rf run/test && mkdir -p run/test && start_stubs run/test >run/test/stubs.log 2>&1
     dotnet test tests
     ;;
 *)
