@@ -53,28 +53,25 @@ namespace service.dorlaria.britevan.Tests
             foreach (var setting in settings) setting.Key.SetValue(null, setting.Value);
         }
 
-        public static int Sql(string sql, params object[] values)
+        static T Query<T>(string sql, object[] values, Func<SqlCommand, T> run)
         {
             using (var cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["SqlConn"].ConnectionString))
             {
                 cnn.Open();
                 var command = new SqlCommand(sql, cnn);
                 for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                return command.ExecuteNonQuery();
+                return run(command);
             }
+        }
+
+        public static int Sql(string sql, params object[] values)
+        {
+            return Query(sql, values, c => c.ExecuteNonQuery());
         }
 
         public static DataTable Rows(string sql, params object[] values)
         {
-            using (var cnn = new SqlConnection(ConfigurationManager.ConnectionStrings["SqlConn"].ConnectionString))
-            {
-                cnn.Open();
-                var command = new SqlCommand(sql, cnn);
-                for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
-                var dt = new DataTable();
-                dt.Load(command.ExecuteReader());
-                return dt;
-            }
+            return Query(sql, values, c => { var dt = new DataTable(); dt.Load(c.ExecuteReader()); return dt; });
         }
 
         public static JObject Hub()
