@@ -76,7 +76,6 @@ def save_product(state, m, body):
     product.update(platformId=int(m["p"]), apiId=int(m["a"]), images=[], deleted=False)
     for n, item in enumerate(product.get("stockItem") or []):
         item.update(id=product["id"] * 100 + n, productId=product["id"])
-        item["ItemGuid"] = item.get("ItemGuid") or __import__("uuid").uuid4().hex
     state["products"].append(product)
     return 200, product
 

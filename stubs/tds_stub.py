@@ -123,9 +123,10 @@ def read_plp(r):
 
 
 def read_param_value(r):
-    """Reads one TYPE_INFO and value of an RPC parameter; returns a value for SQLite."""
+    """Reads one TYPE_INFO and value of an RPC parameter (the types SqlClient's AddWithValue sends
+    for the service's values); returns a value for SQLite."""
     t = r.u8()
-    if t in (0x26, 0x68, 0x6D, 0x6F, 0x24):  # INTN, BITN, FLTN, DATETIMN, GUID
+    if t in (0x26, 0x68, 0x6D, 0x6F):  # INTN, BITN, FLTN, DATETIMN
         r.u8()
         n = r.u8()
         if n == 0:
@@ -137,65 +138,31 @@ def read_param_value(r):
             return raw[0]
         if t == 0x6D:
             return struct.unpack("<d" if n == 8 else "<f", raw)[0]
-        if t == 0x24:
-            return str(__import__("uuid").UUID(bytes_le=raw))
-        if n == 4:
-            days, minutes = struct.unpack("<HH", raw)
-            value = datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, minutes=minutes)
-        else:
-            days, ticks = struct.unpack("<iI", raw)
-            value = datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, milliseconds=ticks * 10 / 3)
+        days, ticks = struct.unpack("<iI", raw)
+        value = datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, milliseconds=ticks * 10 / 3)
         return value.strftime("%Y-%m-%d %H:%M:%S.%f")[:23]
     if t in (0x6A, 0x6C):  # DECIMALN, NUMERICN
-        r.u8()
-        r.u8()
-        scale = r.u8()
+        scale = r.take(3)[2]
         n = r.u8()
         if n == 0:
             return None
         raw = r.take(n)
         value = decimal.Decimal(int.from_bytes(raw[1:], "little")).scaleb(-scale)
         return float(value if raw[0] == 1 else -value)
-    if t in (0x7F, 0x38, 0x34, 0x30, 0x32):  # fixed-length integers and BIT
-        n = {0x7F: 8, 0x38: 4, 0x34: 2, 0x30: 1, 0x32: 1}[t]
-        return int.from_bytes(r.take(n), "little", signed=t != 0x30)
-    if t == 0x3E:  # FLT8
-        return struct.unpack("<d", r.take(8))[0]
-    if t == 0x2A:  # DATETIME2N
-        scale = r.u8()
-        n = r.u8()
-        if n == 0:
-            return None
-        raw = r.take(n)
-        ticks = int.from_bytes(raw[:-3], "little")
-        days = int.from_bytes(raw[-3:], "little")
-        value = datetime.datetime(1, 1, 1) + datetime.timedelta(days=days, microseconds=ticks * 10 ** (6 - scale) if scale <= 6 else ticks // 10 ** (scale - 6))
-        return value.strftime("%Y-%m-%d %H:%M:%S.%f")[:23]
-    if t in (0xE7, 0xA7, 0xEF, 0xAF, 0xA5, 0xAD):  # (N)VARCHAR, (N)CHAR, VARBINARY, BINARY
+    if t == 0xE7:  # NVARCHAR, (max) as PLP
         maxlen = r.u16()
-        if t not in (0xA5, 0xAD):
-            r.take(5)
+        r.take(5)
         if maxlen == 0xFFFF:
             raw = read_plp(r)
         else:
             n = r.u16()
             raw = None if n == 0xFFFF else r.take(n)
-        if raw is None:
-            return None
-        if t in (0xE7, 0xEF):
-            return raw.decode("utf-16-le")
-        if t in (0xA7, 0xAF):
-            return raw.decode("cp1252")
-        return bytes(raw)
-    if t in (0x63, 0x23, 0x22):  # NTEXT, TEXT, IMAGE
+        return None if raw is None else raw.decode("utf-16-le")
+    if t == 0x63:  # NTEXT: the statement of sp_executesql past 4000 characters
         r.u32()
-        if t != 0x22:
-            r.take(5)
+        r.take(5)
         n = r.u32()
-        if n == 0xFFFFFFFF:
-            return None
-        raw = r.take(n)
-        return raw.decode("utf-16-le") if t == 0x63 else raw.decode("cp1252") if t == 0x23 else raw
+        return None if n == 0xFFFFFFFF else r.take(n).decode("utf-16-le")
     raise ValueError("unsupported parameter type 0x%02X" % t)
 
 
@@ -205,8 +172,6 @@ def column_type(values):
         return "int"
     if kinds and kinds <= {int, float}:
         return "float"
-    if kinds and kinds <= {bytes}:
-        return "bytes"
     return "text"
 
 
@@ -220,8 +185,6 @@ def result_set(names, rows):
             meta += b"\x26\x08"
         elif kind == "float":
             meta += b"\x6D\x08"
-        elif kind == "bytes":
-            meta += b"\xA5" + struct.pack("<H", 0xFFFF)
         else:
             meta += b"\xE7" + struct.pack("<H", 0xFFFF) + COLLATION
         meta += b_varchar(name or "")
@@ -236,7 +199,7 @@ def result_set(names, rows):
             elif value is None:
                 data.append(struct.pack("<Q", 0xFFFFFFFFFFFFFFFF))
             else:
-                raw = value if kind == "bytes" else ucs2(str(value))
+                raw = ucs2(str(value))
                 data.append(struct.pack("<QI", len(raw), len(raw)) + raw + b"\x00\x00\x00\x00" if raw
                             else struct.pack("<QI", 0, 0))
         out.append(b"".join(data))
@@ -291,8 +254,6 @@ class Session(threading.Thread):
                     self.send(self.rpc(data))
                 elif kind == 0x0E:
                     self.send(self.transaction(data))
-                elif kind == 0x06:
-                    self.send(done(0xFD, 0x20))
                 else:
                     self.send(error_token("unsupported request 0x%02X" % kind) + done(0xFD, 0x02))
         except (ConnectionError, OSError):
