@@ -277,15 +277,15 @@ namespace service.dorlaria.britevan
                 if (dt.Rows.Count > 0)
                 {
                     // If the function returns NULL or text that cannot be parsed, TryParse sets
-                    // the balance to 0. A balance of 0 is therefore returned both for an empty
-                    // stock and for a failed read. Errors are logged with event id 100, while the
-                    // other methods use 300.
+                    // the balance to 0. A failed read is logged with event id 100, while the
+                    // other methods use 300, and rethrown, so it is not taken for a balance of 0.
                     decimal.TryParse(Convert.ToString(dt.Rows[0]["BAKIYE"]), out bakiye);
                 }
             }
             catch (Exception ex)
             {
                 Log.LogKaydet(ex.Message, 100, System.Diagnostics.EventLogEntryType.Error);
+                throw;
             }
 
             return bakiye;

@@ -80,9 +80,10 @@ internal class MsSQLDatabase
     public DataTable GetDataTable(string sql)
     {
         DataTable dt = new DataTable();
+        SqlConnection cnn = null;
         try
         {
-            SqlConnection cnn = new SqlConnection(dbConnection);
+            cnn = new SqlConnection(dbConnection);
             cnn.Open();
             SqlCommand command = new SqlCommand(sql, cnn);
             SqlDataReader reader = command.ExecuteReader();
@@ -94,20 +95,28 @@ internal class MsSQLDatabase
         {
             throw new Exception(hata.Message);
         }
+        finally
+        {
+            if (cnn != null)
+            {
+                cnn.Dispose();
+            }
+        }
 
         return dt;
     }
 
     /// <summary>
-    /// Returns an empty DataTable on any error, so a failed query cannot be told apart from one
-    /// with no rows.
+    /// Like GetDataTable(sql), a failure is rethrown as a plain Exception carrying only the
+    /// message, so a failed query is not taken for one with no rows.
     /// </summary>
     public DataTable GetDataTable(string sql, Hashtable param)//Hashtable asla addwithvalue ile yazma arkadaşlar ====> HASHTABLE[KEY] = DEĞER <= Böyle yaz
     {
         DataTable dt = new DataTable();
+        SqlConnection cnn = null;
         try
         {
-            SqlConnection cnn = new SqlConnection(dbConnection);
+            cnn = new SqlConnection(dbConnection);
             cnn.Open();
             SqlCommand command = new SqlCommand(sql, cnn);
             ParametreEkle(command, param);
@@ -116,9 +125,16 @@ internal class MsSQLDatabase
             reader.Close();
             cnn.Close();
         }
-        catch (Exception)
+        catch (Exception hata)
         {
-
+            throw new Exception(hata.Message);
+        }
+        finally
+        {
+            if (cnn != null)
+            {
+                cnn.Dispose();
+            }
         }
         
         return dt;
@@ -129,12 +145,14 @@ internal class MsSQLDatabase
     /// </summary>
     public int ExecuteNonQuery(string sql)
     {
-        SqlConnection cnn = new SqlConnection(dbConnection);
-        cnn.Open();
-        SqlCommand command = new SqlCommand(sql, cnn);
-        int row = command.ExecuteNonQuery();
-        cnn.Close();
-        return row;
+        using (SqlConnection cnn = new SqlConnection(dbConnection))
+        {
+            cnn.Open();
+            SqlCommand command = new SqlCommand(sql, cnn);
+            int row = command.ExecuteNonQuery();
+            cnn.Close();
+            return row;
+        }
     }
 
     /// <summary>
@@ -143,11 +161,14 @@ internal class MsSQLDatabase
     /// </summary>
     public string ExecuteScalar(string sql)
     {
-        SqlConnection cnn = new SqlConnection(dbConnection);
-        cnn.Open();
-        SqlCommand command = new SqlCommand(sql, cnn);
-        object row = command.ExecuteScalar();
-        cnn.Close();
+        object row;
+        using (SqlConnection cnn = new SqlConnection(dbConnection))
+        {
+            cnn.Open();
+            SqlCommand command = new SqlCommand(sql, cnn);
+            row = command.ExecuteScalar();
+            cnn.Close();
+        }
         if(row != null)
         {
             return row.ToString();
@@ -182,13 +203,14 @@ internal class MsSQLDatabase
             wheres = wheres.Substring(0, wheres.Length - 3);
         }
 
+        SqlConnection cnn = null;
         try
         {
             Hashtable parameters = UpdateWith(data, param);
 
             string sql = string.Format("update {0} set {1} where {2};", tableName, columns, wheres);
 
-            SqlConnection cnn = new SqlConnection(dbConnection);
+            cnn = new SqlConnection(dbConnection);
             SqlCommand command = new SqlCommand();
             // Zero means no command timeout, so a blocked statement waits indefinitely.
             command.CommandTimeout = 0;
@@ -203,6 +225,13 @@ internal class MsSQLDatabase
         catch
         {
             result = 0;
+        }
+        finally
+        {
+            if (cnn != null)
+            {
+                cnn.Dispose();
+            }
         }
 
         return result;
@@ -347,6 +376,7 @@ internal class MsSQLDatabase
     {
         string wheres = "";
         int result = 0;
+        SqlConnection cnn = null;
 
         try
         {
@@ -361,7 +391,7 @@ internal class MsSQLDatabase
 
             string sql = string.Format("delete from {0} where {1};", tableName, wheres);
 
-            SqlConnection cnn = new SqlConnection(dbConnection);
+            cnn = new SqlConnection(dbConnection);
             SqlCommand command = new SqlCommand();
             command.CommandTimeout = 0;
             command.Connection = cnn;
@@ -374,6 +404,13 @@ internal class MsSQLDatabase
         catch (Exception)
         {
             result = 0;
+        }
+        finally
+        {
+            if (cnn != null)
+            {
+                cnn.Dispose();
+            }
         }
 
         return result;
@@ -488,11 +525,12 @@ internal class MsSQLDatabase
         columns = columns.Substring(0, columns.Length - 1);
         values = values.Substring(0, values.Length - 1);
 
+        SqlConnection cnn = null;
         try
         {
             string sql = string.Format("insert into {0}({1}) values({2});", tableName, columns, values);
 
-            SqlConnection cnn = new SqlConnection(dbConnection);
+            cnn = new SqlConnection(dbConnection);
             SqlCommand command = new SqlCommand();
             command.CommandTimeout = 0;
             command.Connection = cnn;
@@ -505,6 +543,13 @@ internal class MsSQLDatabase
         catch
         {
             result = 0;
+        }
+        finally
+        {
+            if (cnn != null)
+            {
+                cnn.Dispose();
+            }
         }
 
         return result;
@@ -657,9 +702,9 @@ internal class MsSQLDatabase
     {
         try
         {
-            // The query reads SQLITE_MASTER; ClearDB returns false if that query throws, but
-            // GetDataTable rethrows it, so a failure lands in this catch.
-            DataTable dt = GetDataTable("select NAME from SQLITE_MASTER where type='table' order by NAME;");
+            // The query reads SQL Server's catalog of user tables; ClearDB returns false if that
+            // query throws, because GetDataTable rethrows it, so a failure lands in this catch.
+            DataTable dt = GetDataTable("select name AS NAME from sys.tables order by name;");
             foreach (DataRow dr in dt.Rows)
             {
                 ClearTable(dr["NAME"].ToString());

@@ -164,8 +164,24 @@ namespace service.dorlaria.britevan
 
         protected override void OnStop()
         {
-        
+            // Each timer is stopped and loses its handler, so no run starts after the stop, even
+            // when a run that is still going turns its timer back on in finally. OnStart makes new
+            // timers.
+            ZamanlayiciDurdur(_tmrSiparisAktarim, _tmrSiparisAktarim_Elapsed);
+            ZamanlayiciDurdur(_tmrStokKartiAktarim, _tmrStokKartiAktarim_Elapsed);
+            ZamanlayiciDurdur(_tmrStokBakiyeAktarim, _tmrStokBakiyeAktarim_Elapsed);
+            ZamanlayiciDurdur(_tmrSilinenStokAktarim, _tmrSilinenStokAktarim_Elapsed);
+            ZamanlayiciDurdur(_tmrRaporKodAktarim, _tmrRaporKodAktarim_Elapsed);
+            ZamanlayiciDurdur(_tmrRaporKodAktarimIlkCalisma, _tmrRaporKodAktarim_Elapsed);
+        }
 
+        private void ZamanlayiciDurdur(System.Timers.Timer zamanlayici, ElapsedEventHandler isleyici)
+        {
+            if (zamanlayici != null)
+            {
+                zamanlayici.Stop();
+                zamanlayici.Elapsed -= isleyici;
+            }
         }
 
         private void _tmrSiparisAktarim_Elapsed(object sender, ElapsedEventArgs e)
@@ -889,10 +905,11 @@ namespace service.dorlaria.britevan
                             catch (Exception ex)
                             {
                                 Log.LogKaydet(ex.Message, 9000, System.Diagnostics.EventLogEntryType.Error);
+                                // A card whose build failed is not posted; it stays unmarked and
+                                // is tried again on the next run.
+                                return;
                             }
 
-                            // This try runs even when the build above failed, so a partly filled
-                            // product can still be posted.
                             try
                             {
                                 var serializedData = JsonConvert.SerializeObject(product);
@@ -910,7 +927,7 @@ namespace service.dorlaria.britevan
                                 {
                                     try
                                     {
-                                        var resimGonder = new RestClient(apiItemUrl + "api/firma/" + apiFirmaKey + "/product/image/upload");
+                                        var resimGonder = new RestClient(apiItemUrl + "/api/firma/" + apiFirmaKey + "/product/image/upload");
                                         var restRequest = new RestRequest(Method.POST);
                                         restRequest.AddHeader("cache-control", "no-cache");
                                         restRequest.AddHeader("authorization", "Basic <BASIC_AUTH_CREDENTIALS>");

@@ -9,10 +9,10 @@ namespace service.dorlaria.britevan
     public class WebClientEx : WebClient
     {
         /// <summary>
-        /// Milliseconds, copied onto each request; the default value of zero makes every request
-        /// time out at once, so set it before calling.
+        /// Milliseconds, copied onto each request; unless set, WebRequest's own default of
+        /// 100000 (100 seconds).
         /// </summary>
-        public int Timeout { get; set; }
+        public int Timeout { get; set; } = 100000;
 
         /// <summary>
         /// Runs for each download or upload call, so a changed Timeout takes effect on the next

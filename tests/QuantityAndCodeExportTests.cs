@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Xunit;
 
 namespace service.dorlaria.britevan.Tests
@@ -42,6 +44,38 @@ namespace service.dorlaria.britevan.Tests
             RunOnce("stokBakiyeAktarim", "SendStockQuantity");
 
             Assert.Equal(107, (int)Hub()["quantityUpdates"].Single().Single()["quantity"]);
+        }
+
+        [Fact]
+        public void FailedBalanceRead_SendsNothingAndKeepsTheFlag()
+        {
+            Sql("INSERT INTO CircleStokMiktar(StokKodu, MiktarDegistiMi, SilindiMi) VALUES ('ST001', 1, 0)");
+            Sql("ALTER TABLE STOK_HAREKETLERI RENAME TO STOK_HAREKETLERI_ESKI");
+            try
+            {
+                RunOnce("stokBakiyeAktarim", "SendStockQuantity");
+            }
+            finally
+            {
+                Sql("ALTER TABLE STOK_HAREKETLERI_ESKI RENAME TO STOK_HAREKETLERI");
+            }
+
+            Assert.Null(Hub()["quantityUpdates"]);
+            Assert.Equal(1, Flag("MiktarDegistiMi", "ST001"));
+        }
+
+        [Fact]
+        public void StoppedService_StartsNoFurtherRun()
+        {
+            var service = Start("stokBakiyeAktarim");
+            typeof(Service1).GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null);
+            // A run still going at the stop turns its timer back on as it ends.
+            typeof(Service1).GetMethod("SendStockQuantity", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null);
+            Sql("INSERT INTO CircleStokMiktar(StokKodu, MiktarDegistiMi, SilindiMi) VALUES ('ST001', 1, 0)");
+
+            Thread.Sleep(15000);
+
+            Assert.Null(Hub()["quantityUpdates"]);
         }
 
         [Fact]

@@ -135,6 +135,19 @@ namespace service.dorlaria.britevan.Tests
         }
 
         [Fact]
+        public void ImageUpload_ReachesTheHubWhenTheBaseUrlHasNoTrailingSlash()
+        {
+            Card("ST001", price: 100);
+            File.WriteAllBytes(Path.Combine(Service1.resimYolu, "ST001.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            var service = Start("stokKartiAktarim");
+            SetField(service, "apiItemUrl", "http://127.0.0.1:18080");
+
+            RunOnce("stokKartiAktarim", "SendStockItems", service);
+
+            Assert.Equal(4, (int)Product("ST001")["images"].Single()["size"]);
+        }
+
+        [Fact]
         public void FailedPost_LeavesCardToBeSentAgain()
         {
             Card("ST001", price: 100);
