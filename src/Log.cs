@@ -8,13 +8,12 @@ namespace service.dorlaria.britevan
         {
             // The source must exist before WriteEntry. Creating it needs administrative rights and
             // takes effect only after a restart.
-            string logName = "Service.Logo.Britevan";
-            string Source = "Application";
-            string log = hata;
+            string source = "Service.Logo.Britevan";
+            string logName = "Application";
 
-            if (!EventLog.SourceExists(logName))
-                EventLog.CreateEventSource(logName, Source);
-            EventLog.WriteEntry(logName, log, err, hataId);
+            if (!EventLog.SourceExists(source))
+                EventLog.CreateEventSource(source, logName);
+            EventLog.WriteEntry(source, hata, err, hataId);
 
 
         }
