@@ -364,21 +364,22 @@ namespace service.dorlaria.britevan
             return platformName;
         }
         /// <summary>
-        /// Fetches one batch of orders for each of the two order sources and imports them. The
-        /// timer is turned back on in finally even when a step throws.
+        /// Fetches one batch of waiting orders (status 2) and one of orders that failed earlier
+        /// (status 6) and imports them. The timer is turned back on in finally even when a step
+        /// throws.
         /// </summary>
         private void Getorders()
         {
             try
             {
-                string n11Data = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/2", "");
-                string ptData = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/6", "");
+                string bekleyenSiparisData = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/2", "");
+                string hataliSiparisData = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/6", "");
 
                 // The first response is processed fully, and its statuses are uploaded, before the
                 // second one is touched. A failure in one never stops the other, because
                 // OrderIslem catches everything.
-                OrderIslem(n11Data);
-                OrderIslem(ptData);
+                OrderIslem(bekleyenSiparisData);
+                OrderIslem(hataliSiparisData);
             }
             catch (Exception ex)
             {
