@@ -938,8 +938,8 @@ namespace service.dorlaria.britevan
                                         restRequest.AddParameter("order", true);
                                         restRequest.AddParameter("productId", deserializedProduct.id);
                                         Log.LogKaydet(resimYolu + "\\" + product.productSellerCode + ".jpg", 1, System.Diagnostics.EventLogEntryType.Information);
-                                        var b = resimGonder.Execute(restRequest);
-                                        Log.LogKaydet(b.Content, 0, System.Diagnostics.EventLogEntryType.Information);
+                                        var cevap = resimGonder.Execute(restRequest);
+                                        Log.LogKaydet(cevap.Content, 0, System.Diagnostics.EventLogEntryType.Information);
                                     }
                                     catch (Exception ex)
                                     {
