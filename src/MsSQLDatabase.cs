@@ -308,10 +308,9 @@ internal class MsSQLDatabase
             }
             tr.Commit();
         }
-        catch (SqlException ex)
+        catch (SqlException)
         {
             result = 0;
-            var result2 = string.Format("Güncelleme Yapılamadı.\nHata:\n{0}", ex.Message);
             if (tr != null)
             {
                 try
@@ -454,10 +453,9 @@ internal class MsSQLDatabase
             }
             tr.Commit();
         }
-        catch (SqlException ex)
+        catch (SqlException)
         {
             result = 0;
-            var result2 = string.Format("Silme Yapılamadı.\nHata:\n{0}", ex.Message);
             if (tr != null)
             {
                 try
@@ -636,12 +634,11 @@ internal class MsSQLDatabase
                 tr.Commit();
             }
         }
-        catch (SqlException ex)
+        catch (SqlException)
         {
             // Only SqlException is caught; other exceptions skip the rollback and, with
             // otoTransaction true, the finally still disposes the connection.
             result = 0;
-            var result2 = string.Format("Kayıt Yapılamadı.\nHata:\n{0}", ex.Message);
             if (tr != null)
             {
                 try
