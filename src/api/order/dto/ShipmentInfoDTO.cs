@@ -5,8 +5,5 @@ namespace service.dorlaria.britevan.api.order.dto
     /// </summary>
     public class ShipmentInfoDTO
     {
-        public ShipmentInfoDTO()
-        {
-        }
     }
 }
