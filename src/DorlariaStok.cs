@@ -334,7 +334,7 @@ namespace service.dorlaria.britevan
                     // flag cleared.
                     data["@MiktarDegistiMi"] = false;
                     parameters["@StokKodu"] = f.StokKodu;
-                    var kayit = db.Update("CircleStokMiktar", data, parameters);
+                    db.Update("CircleStokMiktar", data, parameters);
                 });
 
                 dorlariaResult.State = true;
@@ -440,7 +440,7 @@ namespace service.dorlaria.britevan
                     // it is.
                     data["@SilindiMi"] = false;
                     parameters["@StokKodu"] = f.StokKodu;
-                    var kayit = db.Update("CircleStokMiktar", data, parameters);
+                    db.Update("CircleStokMiktar", data, parameters);
                 });
 
                 dorlariaResult.State = true;

@@ -623,7 +623,7 @@ namespace service.dorlaria.britevan
                         // Each platformID/apiID pair is posted separately, so a failure for one
                         // pair does not stop the others.
                         var serializedData = JsonConvert.SerializeObject(f.OrderStatusUpdates);
-                        var returnedData = UploadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/platform-id/" + f.platformId + "/api-id/" + f.apiId + "/order/status/update/", serializedData);
+                        UploadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/platform-id/" + f.platformId + "/api-id/" + f.apiId + "/order/status/update/", serializedData);
                     }
                     catch (Exception ex)
                     {
@@ -1245,7 +1245,7 @@ namespace service.dorlaria.britevan
                         try
                         {
                             var serializedData = JsonConvert.SerializeObject(quantityUpdates);
-                            var returnedData = UploadJson(apiItemUrl, "api/firma/" + apiFirmaKey + "/product/erp/quantity/update", serializedData);
+                            UploadJson(apiItemUrl, "api/firma/" + apiFirmaKey + "/product/erp/quantity/update", serializedData);
                         }
                         catch (Exception ex)
                         {
@@ -1287,7 +1287,7 @@ namespace service.dorlaria.britevan
                         try
                         {
                             var serializedData = JsonConvert.SerializeObject(quantityUpdates);
-                            var returnedData = UploadJson(apiItemUrl, "api/firma/" + apiFirmaKey + "/product/erp/delete", serializedData);
+                            UploadJson(apiItemUrl, "api/firma/" + apiFirmaKey + "/product/erp/delete", serializedData);
                         }
                         catch (Exception ex)
                         {
